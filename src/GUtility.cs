@@ -2511,9 +2511,9 @@ public class GUtility : Singleton<GUtility>
             }
         }
         Me.ShowProgessDialog();
-        // The scene name is "Gameplay_" plus the enum name, so scene names must match the
+        // The scene name is "GamePlay_" plus the enum name, so scene names must match the
         // GameModes names.
-        Application.LoadLevel("Gameplay_" + curMode);
+        Application.LoadLevel("GamePlay_" + curMode);
     }
     IEnumerator ChangeToMultiplayer(ButtonEventArgs args)
     {

@@ -223,7 +223,7 @@ public class GameOverMenu : MonoBehaviour {
 			HighscoreTT.textToInsert [0] = (Singleton<GUtility>.Me.Score > Singleton<GUtility>.Me.CurPMode.BestScore && Singleton<GUtility>.Me.Score > 0 ?
 			                                Singleton<GUtility>.Me.Score : Singleton<GUtility>.Me.CurPMode.BestScore).ToString ();
 
-			if (Singleton<GUtility>.Me.Score > Singleton<GUtility>.Me.CurPMode.BestScore && Singleton<GUtility>.Me.Score > 0) {
+			if (showBestScoreAnimation) {
 				SPGameOverTitleTT.key = "new highscore";
 				SPGameOverTitleTT.GetComponent<TextMesh> ().color = new Color (226f / 256, 100f / 256, 12f / 256);
 			} else {

@@ -18,7 +18,7 @@ public class ModeManager : MonoBehaviour {
 	/// </summary>
 	public int ScoreToUnlockExtreme {
 		get {
-			string configuration = GUtility.Me.GetValvitixRemoteParameter("GAME_SCORE_TO_UNLOCK_EXTREME");
+			string configuration = GUtility.Me.GetAidemRemoteParameter("GAME_SCORE_TO_UNLOCK_EXTREME");
 			
 			if (!string.IsNullOrEmpty (configuration)) {
 				
@@ -39,7 +39,7 @@ public class ModeManager : MonoBehaviour {
 	/// </summary>
 	public int CoinsToUnlockExtreme {
 		get {
-			string configuration = GUtility.Me.GetValvitixRemoteParameter("GAME_COINS_TO_UNLOCK_EXTREME");
+			string configuration = GUtility.Me.GetAidemRemoteParameter("GAME_COINS_TO_UNLOCK_EXTREME");
 			
 			if (!string.IsNullOrEmpty (configuration)) {
 				int val;

@@ -32,7 +32,7 @@ public class RateMePopup : MonoBehaviour
 	{
 		get
 		{
-			string valvitixRemoteParameter = Singleton<GUtility>.Me.GetValvitixRemoteParameter("GAME_RATE_ME_HIGHSCORE_RATIO");
+			string valvitixRemoteParameter = Singleton<GUtility>.Me.GetAidemRemoteParameter("GAME_RATE_ME_HIGHSCORE_RATIO");
 			if (!string.IsNullOrEmpty(valvitixRemoteParameter))
 			{
 				if (!int.TryParse(valvitixRemoteParameter, out int result))

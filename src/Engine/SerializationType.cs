@@ -1,0 +1,7 @@
+namespace IxlaVel.Gaming.Engine
+{
+	public enum SerializationType
+	{
+		XML
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Why a round ended.
+/// </summary>
+public enum GameOverReason {
+	BoardFill
+}

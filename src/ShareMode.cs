@@ -1,0 +1,8 @@
+/// <summary>
+/// What is being shared.
+/// </summary>
+public enum ShareMode {
+	None,
+	Game,
+	Highscore
+}

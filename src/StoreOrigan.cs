@@ -1,0 +1,7 @@
+/// <summary>
+/// The screen the store was opened from.
+/// </summary>
+public enum StoreOrigan {
+	None,
+	UnlockExtreme
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Sound effects, by their index in SFX.Clips.
+/// </summary>
+public enum sfx {
+	_coinreward = 0
+}
