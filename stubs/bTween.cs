@@ -226,21 +226,12 @@ public class bTween
                     p -= 1f;
                     return p * p * ((s + 1f) * p + s) + 1f;
                 case Ease.EaseOutBounce:
-                    return Bounce(p);
+                    return iTween.Bounce(p);
                 case Ease.EaseInOutBounce:
-                    return p < 0.5f ? (1f - Bounce(1f - 2f * p)) / 2f : (1f + Bounce(2f * p - 1f)) / 2f;
+                    return p < 0.5f ? (1f - iTween.Bounce(1f - 2f * p)) / 2f : (1f + iTween.Bounce(2f * p - 1f)) / 2f;
                 default:
                     return p;
             }
-        }
-
-        static float Bounce(float p)
-        {
-            if (p < 1f / 2.75f) return 7.5625f * p * p;
-            if (p < 2f / 2.75f) { p -= 1.5f / 2.75f; return 7.5625f * p * p + 0.75f; }
-            if (p < 2.5f / 2.75f) { p -= 2.25f / 2.75f; return 7.5625f * p * p + 0.9375f; }
-            p -= 2.625f / 2.75f;
-            return 7.5625f * p * p + 0.984375f;
         }
     }
 }

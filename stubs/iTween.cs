@@ -227,7 +227,7 @@ public class iTween : MonoBehaviour
         }
     }
 
-    static float Bounce(float p)
+    internal static float Bounce(float p)
     {
         if (p < 1f / 2.75f) return 7.5625f * p * p;
         if (p < 2f / 2.75f) { p -= 1.5f / 2.75f; return 7.5625f * p * p + 0.75f; }
