@@ -374,7 +374,7 @@ public static class Scenes
             {
                 f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
             }
-            else if (value == null && t.IsClass && t != typeof(string) && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null)
+            else if (value == null && t.IsClass && t != typeof(string) && t.IsDefined(typeof(SerializableAttribute), false) && t.GetConstructor(Type.EmptyTypes) != null)
             {
                 f.SetValue(c, Activator.CreateInstance(t));
             }

@@ -113,6 +113,7 @@ public class AchievementManager : Singleton<AchievementManager>
         // goal is marked achieved only once it has been reported.
         achi.AchievedTime = System.DateTime.UtcNow;
         achi.IsAchieved = true;
+        PlayerPrefs.SetInt(achi.PrefKey, 1);
 
         Singleton<GUtility>.Me.SavePProgres(false);
     }

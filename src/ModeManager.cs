@@ -64,15 +64,15 @@ public class ModeManager : MonoBehaviour {
 
 
 	/// <summary>
-	/// Unlocks only when the score reaches the threshold and the mode is not already unlocked by
-	/// either flag; the temporary flag alone also blocks the persistent save.
+	/// Unlocks for good when the score reaches the threshold and the mode is not already unlocked
+	/// for good; a temporary unlock does not stop the persistent save.
 	/// </summary>
 	public void UnlockExtremeMode (int score) {
 		
 		// first check if its already
 		
 		if (ScoreToUnlockExtreme <= score) {
-			if(!IsExtremeModeUnlocked) {
+			if(!IsExtremePersistentUnlocked) {
 				IsExtremePersistentUnlocked = true;
 				
 				AppleTVPrefs.SetInt ("ExtremeModeUnlocked", 5);
