@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class AppleTVPrefs
 {
-    static Dictionary<string, int> values;
+    static Dictionary<string, string> values;
 
     public static bool isAvailable { get { return true; } }
 
@@ -16,25 +16,13 @@ public class AppleTVPrefs
         get { return Path.Combine(Application.persistentDataPath, "cloudprefs.txt"); }
     }
 
-    static Dictionary<string, int> Values
+    static Dictionary<string, string> Values
     {
         get
         {
             if (values == null)
             {
-                values = new Dictionary<string, int>();
-                if (File.Exists(FilePath))
-                {
-                    foreach (string line in File.ReadAllLines(FilePath))
-                    {
-                        int eq = line.IndexOf('=');
-                        int v;
-                        if (eq > 0 && int.TryParse(line.Substring(eq + 1), out v))
-                        {
-                            values[line.Substring(0, eq)] = v;
-                        }
-                    }
-                }
+                values = KeyValueFile.Read(FilePath);
             }
             return values;
         }
@@ -42,25 +30,19 @@ public class AppleTVPrefs
 
     public static int GetInt(string key, int defaultValue = 0)
     {
-        int v;
-        return Values.TryGetValue(key, out v) ? v : defaultValue;
+        return KeyValueFile.GetInt(Values, key, defaultValue);
     }
 
     /// <summary>Stores the value and writes the store file at once.</summary>
     public static void SetInt(string key, int value)
     {
-        Values[key] = value;
+        KeyValueFile.SetInt(Values, key, value);
         Synchronize();
     }
 
     public static void Synchronize()
     {
-        var lines = new List<string>();
-        foreach (var pair in Values)
-        {
-            lines.Add(pair.Key + "=" + pair.Value);
-        }
-        File.WriteAllLines(FilePath, lines);
+        KeyValueFile.Write(FilePath, Values);
     }
 }
 

@@ -63,20 +63,8 @@ public class PluginManager
     /// <summary>Reads key=value lines from parameters.txt in the data folder; null when absent.</summary>
     static string ReadParameter(string key)
     {
-        string path = Path.Combine(Application.persistentDataPath, "parameters.txt");
-        if (!File.Exists(path))
-        {
-            return null;
-        }
-        foreach (string line in File.ReadAllLines(path))
-        {
-            int eq = line.IndexOf('=');
-            if (eq > 0 && line.Substring(0, eq).Trim() == key)
-            {
-                return line.Substring(eq + 1).Trim();
-            }
-        }
-        return null;
+        string value;
+        return KeyValueFile.Read(Path.Combine(Application.persistentDataPath, "parameters.txt")).TryGetValue(key, out value) ? value : null;
     }
 
     public static string GetRemoteParameter(string key)

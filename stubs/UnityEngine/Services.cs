@@ -3,9 +3,7 @@
 // written for this project's scripts.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -93,13 +91,7 @@ namespace UnityEngine
 			{
 				if (values == null)
 				{
-					values = new Dictionary<string, string>();
-					if (File.Exists(FilePath))
-						foreach (string line in File.ReadAllLines(FilePath))
-						{
-							int eq = line.IndexOf('=');
-							if (eq > 0) values[Uri.UnescapeDataString(line.Substring(0, eq))] = Uri.UnescapeDataString(line.Substring(eq + 1));
-						}
+					values = KeyValueFile.Read(FilePath);
 				}
 				return values;
 			}
@@ -111,24 +103,13 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0)
 		{
-			string v;
-			int i;
-			return Values.TryGetValue(key, out v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out i) ? i : defaultValue;
+			return KeyValueFile.GetInt(Values, key, defaultValue);
 		}
 
 		public static void SetInt(string key, int value)
 		{
-			Values[key] = value.ToString(CultureInfo.InvariantCulture);
-			Write();
-		}
-
-		static void Write()
-		{
-			var sb = new StringBuilder();
-			foreach (KeyValuePair<string, string> kv in Values)
-				sb.Append(Uri.EscapeDataString(kv.Key)).Append('=').Append(Uri.EscapeDataString(kv.Value)).Append('\n');
-			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllText(FilePath, sb.ToString());
+			KeyValueFile.SetInt(Values, key, value);
+			KeyValueFile.Write(FilePath, Values);
 		}
 	}
 
