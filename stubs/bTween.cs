@@ -1,8 +1,7 @@
 // Stand-in for the third-party tween library bTween (with its Ease enum), written for this project's
-// scripts. Each tween is a component on the tweened object, advanced every frame by Time.deltaTime
-// (Time.unscaledDeltaTime when ignoreTimeScale); it ends exactly on its target, PingPong goes back and
-// forth until stopped, a new tween of the same kind on an object replaces the running one, and Stop
-// leaves the object where it is.
+// scripts. Each tween is a TweenRunner on the tweened object; PingPong goes back and forth until stopped,
+// a new tween of the same kind on an object replaces the running one, and Stop leaves the object where
+// it is.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -44,7 +43,7 @@ public class bTween
     public int ScaleTo(Transform target, Vector3 to, float time, eLoopType loop, Ease ease, bool ignoreTimeScale)
     {
         Vector3 from = target.localScale;
-        return Launch(target.gameObject, "scale", time, loop, ease, ignoreTimeScale, p => target.localScale = Mix(from, to, p));
+        return Launch(target.gameObject, "scale", time, loop, ease, ignoreTimeScale, p => target.localScale = TweenRunner.Mix(from, to, p));
     }
 
     public int ScaleFrom(Transform target, Vector3 from, float time, eLoopType loop, Ease ease, bool ignoreTimeScale)
@@ -59,7 +58,7 @@ public class bTween
         Vector3 from = isLocal ? target.localPosition : target.position;
         return Launch(target.gameObject, "move", time, loop, ease, ignoreTimeScale, p =>
         {
-            if (isLocal) target.localPosition = Mix(from, to, p); else target.position = Mix(from, to, p);
+            if (isLocal) target.localPosition = TweenRunner.Mix(from, to, p); else target.position = TweenRunner.Mix(from, to, p);
         });
     }
 
@@ -72,24 +71,12 @@ public class bTween
 
     public int AlphaTo(SpriteRenderer target, float alpha, float time, eLoopType loop, Ease ease, bool ignoreTimeScale)
     {
-        float from = target.color.a;
-        return Launch(target.gameObject, "alpha", time, loop, ease, ignoreTimeScale, p =>
-        {
-            Color c = target.color;
-            c.a = from + (alpha - from) * p;
-            target.color = c;
-        });
+        return Launch(target.gameObject, "alpha", time, loop, ease, ignoreTimeScale, TweenRunner.Fade(() => target.color, c => target.color = c, alpha));
     }
 
     public int AlphaTo(TextMesh target, float alpha, float time, eLoopType loop, Ease ease, bool ignoreTimeScale)
     {
-        float from = target.color.a;
-        return Launch(target.gameObject, "alpha", time, loop, ease, ignoreTimeScale, p =>
-        {
-            Color c = target.color;
-            c.a = from + (alpha - from) * p;
-            target.color = c;
-        });
+        return Launch(target.gameObject, "alpha", time, loop, ease, ignoreTimeScale, TweenRunner.Fade(() => target.color, c => target.color = c, alpha));
     }
 
     /// <summary>Stops the tween with this id, leaving its object where it is.</summary>
@@ -151,51 +138,34 @@ public class bTween
         return id;
     }
 
-    static Vector3 Mix(Vector3 from, Vector3 to, float p)
-    {
-        return from + (to - from) * p;
-    }
-
     /// <summary>One running tween, a component on the tweened object.</summary>
-    public class Tweener : MonoBehaviour
+    public class Tweener : TweenRunner
     {
         internal int id;
-        internal string kind;
         internal GameObject owner;
-        internal float time;
         internal eLoopType loop;
         internal Ease ease;
-        internal bool ignoreTimeScale;
-        internal Action<float> apply;
-        float elapsed;
-        bool forward = true;
-        bool stopped;
 
-        void Update()
+        protected override bool IsRunning()
         {
-            if (stopped)
-            {
-                return;
-            }
             Tweener registered;
-            if (!Tweens.TryGetValue(id, out registered) || registered != this)
+            return Tweens.TryGetValue(id, out registered) && registered == this;
+        }
+
+        protected override void Forget()
+        {
+            Tweener registered;
+            if (Tweens.TryGetValue(id, out registered) && ReferenceEquals(registered, this))
             {
-                // A copy made by Instantiate is not a running tween of its own.
-                End();
-                return;
+                Tweens.Remove(id);
             }
-            elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-            if (elapsed < time)
-            {
-                float p = elapsed / time;
-                apply(Eased(forward ? p : 1f - p));
-                return;
-            }
-            apply(forward ? 1f : 0f);
+        }
+
+        protected override void Finished()
+        {
             if (loop == eLoopType.PingPong)
             {
-                elapsed = 0f;
-                forward = !forward;
+                Repeat(true);
             }
             else
             {
@@ -203,21 +173,7 @@ public class bTween
             }
         }
 
-        internal void End()
-        {
-            stopped = true;
-            Tweener registered;
-            if (Tweens.TryGetValue(id, out registered) && ReferenceEquals(registered, this))
-            {
-                Tweens.Remove(id);
-            }
-            if (this != null)
-            {
-                Destroy(this);
-            }
-        }
-
-        float Eased(float p)
+        protected override float Eased(float p)
         {
             switch (ease)
             {
@@ -226,9 +182,9 @@ public class bTween
                     p -= 1f;
                     return p * p * ((s + 1f) * p + s) + 1f;
                 case Ease.EaseOutBounce:
-                    return iTween.Bounce(p);
+                    return Bounce(p);
                 case Ease.EaseInOutBounce:
-                    return p < 0.5f ? (1f - iTween.Bounce(1f - 2f * p)) / 2f : (1f + iTween.Bounce(2f * p - 1f)) / 2f;
+                    return p < 0.5f ? (1f - Bounce(1f - 2f * p)) / 2f : (1f + Bounce(2f * p - 1f)) / 2f;
                 default:
                     return p;
             }

@@ -1,29 +1,21 @@
 // Stand-in for the third-party tween library iTween, written for this project's scripts. Each tween is a
-// component on the tweened object, advanced every frame by Time.deltaTime (Time.unscaledDeltaTime with
-// "ignoretimescale"); it ends exactly on its target. A new tween of the same kind on an object replaces
-// the running one, and Stop leaves the object where it is.
+// TweenRunner on the tweened object ("ignoretimescale" runs it on unscaled time). A new tween of the same
+// kind on an object replaces the running one, and Stop leaves the object where it is.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public class iTween : MonoBehaviour
+public class iTween : TweenRunner
 {
     public enum EaseType { linear, easeInOutCubic, easeOutBounce }
     public enum LoopType { none, loop, pingPong }
 
     static List<iTween> running;
 
-    string kind;
-    float time;
-    float elapsed;
-    bool ignoreTimeScale;
     EaseType easeType;
     LoopType loopType;
-    bool forward = true;
-    bool stopped;
-    Action<float> apply;
     string onComplete;
 
     static List<iTween> Running
@@ -99,22 +91,19 @@ public class iTween : MonoBehaviour
         {
             if (s == null) continue;
             SpriteRenderer sr = s;
-            float start = sr.color.a;
-            setters.Add(p => { Color c = sr.color; c.a = start + (a - start) * p; sr.color = c; });
+            setters.Add(Fade(() => sr.color, c => sr.color = c, a));
         }
         foreach (TextMesh m in children ? target.GetComponentsInChildren<TextMesh>() : new[] { target.GetComponent<TextMesh>() })
         {
             if (m == null) continue;
             TextMesh tm = m;
-            float start = tm.color.a;
-            setters.Add(p => { Color c = tm.color; c.a = start + (a - start) * p; tm.color = c; });
+            setters.Add(Fade(() => tm.color, c => tm.color = c, a));
         }
         foreach (Renderer r in children ? target.GetComponentsInChildren<Renderer>() : new[] { target.GetComponent<Renderer>() })
         {
             if (r == null || r.GetComponent<SpriteRenderer>() != null || r.GetComponent<TextMesh>() != null) continue;
             Material mat = r.material;
-            float start = mat.color.a;
-            setters.Add(p => { Color c = mat.color; c.a = start + (a - start) * p; mat.color = c; });
+            setters.Add(Fade(() => mat.color, c => mat.color = c, a));
         }
         Launch(target, "color", args, p => setters.ForEach(s => s(p)));
     }
@@ -151,34 +140,25 @@ public class iTween : MonoBehaviour
         Running.Add(tween);
     }
 
-    void Update()
+    protected override bool IsRunning()
     {
-        if (stopped)
-        {
-            return;
-        }
-        if (!Running.Contains(this))
-        {
-            // A copy made by Instantiate is not a running tween of its own.
-            End();
-            return;
-        }
-        elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        if (elapsed < time)
-        {
-            float p = elapsed / time;
-            apply(Eased(forward ? p : 1f - p));
-            return;
-        }
-        apply(forward ? 1f : 0f);
+        return Running.Contains(this);
+    }
+
+    protected override void Forget()
+    {
+        Running.Remove(this);
+    }
+
+    protected override void Finished()
+    {
         switch (loopType)
         {
             case LoopType.loop:
-                elapsed = 0f;
+                Repeat(false);
                 break;
             case LoopType.pingPong:
-                elapsed = 0f;
-                forward = !forward;
+                Repeat(true);
                 break;
             default:
                 End();
@@ -204,17 +184,7 @@ public class iTween : MonoBehaviour
         }
     }
 
-    void End()
-    {
-        stopped = true;
-        Running.Remove(this);
-        if (this != null)
-        {
-            Destroy(this);
-        }
-    }
-
-    float Eased(float p)
+    protected override float Eased(float p)
     {
         switch (easeType)
         {
@@ -225,20 +195,6 @@ public class iTween : MonoBehaviour
             default:
                 return p;
         }
-    }
-
-    internal static float Bounce(float p)
-    {
-        if (p < 1f / 2.75f) return 7.5625f * p * p;
-        if (p < 2f / 2.75f) { p -= 1.5f / 2.75f; return 7.5625f * p * p + 0.75f; }
-        if (p < 2.5f / 2.75f) { p -= 2.25f / 2.75f; return 7.5625f * p * p + 0.9375f; }
-        p -= 2.625f / 2.75f;
-        return 7.5625f * p * p + 0.984375f;
-    }
-
-    static Vector3 Mix(Vector3 from, Vector3 to, float p)
-    {
-        return from + (to - from) * p;
     }
 
     static float Delta(float from, float to)
