@@ -85,12 +85,8 @@ public static class Scenes
         Obj("InAppsRefresh", root.transform).AddComponent<InAppsRefresh>();
         Wire(Obj("PhotonClient", root.transform).AddComponent<PhotonClient>());
         Wire(Obj("FBService", root.transform).AddComponent<FBService>());
-        GameObject sound = Obj("SFX", root.transform);
-        sound.AddComponent<AudioSource>();
-        Wire(sound.AddComponent<SFX>());
-        GameObject music = Obj("BGSound", root.transform);
-        music.AddComponent<AudioSource>();
-        Wire(music.AddComponent<BGSound>());
+        Wire(Obj("SFX", root.transform).AddComponent<SFX>());
+        Wire(Obj("BGSound", root.transform).AddComponent<BGSound>());
     }
 
     /// <summary>

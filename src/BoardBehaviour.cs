@@ -24,10 +24,6 @@ public class BoardBehaviour : Singleton<BoardBehaviour> {
 		}
 	}
 
-	void Awake () {
-		Me = this;
-	}
-
 	/// <summary>
 	/// Opens a fresh round. In the tutorial (a new player's, or Help from the settings) the tutorial
 	/// end popup is shown, which completes the tutorial when closed.

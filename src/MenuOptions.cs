@@ -12,10 +12,6 @@ public class MenuOptions : Singleton<MenuOptions> {
 	/// </summary>
 	public GameObject ExtremeLockIcon;
 
-	void Awake () {
-		Me = this;
-	}
-
 	void Start () {
 		SingletonAuto<NotificationCentre>.Me.AddObserver (this, "ChangeMode");
 		SingletonAuto<NotificationCentre>.Me.AddObserver (this, "OutAllGPMenu");
