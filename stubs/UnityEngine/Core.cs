@@ -85,21 +85,7 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			if (active == value || destroyed) return;
-			var was = new List<GameObject>();
-			tr.CollectSubtree(was, g => g.activeInHierarchy);
-			active = value;
-			var now = new List<GameObject>();
-			tr.CollectSubtree(now, g => g.activeInHierarchy);
-			if (value)
-			{
-				foreach (GameObject g in now)
-					if (!was.Contains(g)) EngineHost.Activated(g);
-			}
-			else
-			{
-				foreach (GameObject g in was)
-					if (!now.Contains(g)) EngineHost.Deactivated(g);
-			}
+			tr.ChangeActivity(() => active = value);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -176,18 +162,27 @@ namespace UnityEngine
 			if (p == parentTr) return;
 			Vector3 pos = position, scl = lossyScale;
 			Quaternion rot = rotation;
+			ChangeActivity(() =>
+			{
+				if (parentTr != null) parentTr.children.Remove(this);
+				parentTr = p;
+				if (p != null) p.children.Add(this);
+				if (worldPositionStays)
+				{
+					position = pos;
+					rotation = rot;
+					Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+					localScl = new Vector3(Div(scl.x, ps.x), Div(scl.y, ps.y), Div(scl.z, ps.z));
+				}
+			});
+		}
+
+		/// <summary>Makes the change, then wakes the objects below this one that it activated and disables those it deactivated.</summary>
+		internal void ChangeActivity(Action change)
+		{
 			var was = new List<GameObject>();
 			CollectSubtree(was, g => g.activeInHierarchy);
-			if (parentTr != null) parentTr.children.Remove(this);
-			parentTr = p;
-			if (p != null) p.children.Add(this);
-			if (worldPositionStays)
-			{
-				position = pos;
-				rotation = rot;
-				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
-				localScl = new Vector3(Div(scl.x, ps.x), Div(scl.y, ps.y), Div(scl.z, ps.z));
-			}
+			change();
 			var now = new List<GameObject>();
 			CollectSubtree(now, g => g.activeInHierarchy);
 			foreach (GameObject g in now)

@@ -53,7 +53,6 @@ namespace UnityEngine
 			mouseHeld = frameMouseHeld = mouseDown = mouseUp = false;
 			string path = Path.GetFullPath(dataPath);
 			Directory.CreateDirectory(path);
-			Application.persistentDataPath = path;
 			if (snapshot == null)
 			{
 				snapshot = new Dictionary<FieldInfo, object>();
