@@ -78,17 +78,12 @@ namespace GarviZoTranslator
 		{
 			usedLanguage = language;
 			texts = new Dictionary<string, string>();
-			TextAsset asset = Resources.Load<TextAsset>("Languages/" + language);
-			if (asset == null)
-			{
-				return;
-			}
-			foreach (string line in asset.text.Split('\n'))
+			foreach (string line in IxlaVel.Gaming.Engine.IO.File.ReadRecordsFromResources("Languages/" + language))
 			{
 				int eq = line.IndexOf('=');
 				if (eq > 0)
 				{
-					texts[line.Substring(0, eq)] = line.Substring(eq + 1).TrimEnd('\r').Replace("\\n", "\n");
+					texts[line.Substring(0, eq)] = line.Substring(eq + 1).Replace("\\n", "\n");
 				}
 			}
 		}
