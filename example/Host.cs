@@ -92,8 +92,7 @@ public static class Host
             return false;
         }
         Camera cam = Camera.main;
-        Vector3 viewport = cam.WorldToViewportPoint(target.transform.position);
-        Vector3 point = new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, 0);
+        Vector3 point = ScreenPoint(target);
         RaycastHit hit;
         bool isHit = Physics.Raycast(cam.ScreenPointToRay(point), out hit, cam.farClipPlane, -1);
         Console.WriteLine("tap " + name + ": hit " + (isHit ? hit.collider.gameObject.name : "nothing"));
@@ -102,6 +101,15 @@ public static class Host
         EngineHost.SetMouse(point, false);
         EngineHost.Frame();
         return isHit;
+    }
+
+    /// <summary>
+    /// The object's place on screen, in pixels, as the GUI camera sees it.
+    /// </summary>
+    public static Vector3 ScreenPoint(GameObject target)
+    {
+        Vector3 viewport = Camera.main.WorldToViewportPoint(target.transform.position);
+        return new Vector3(viewport.x * Screen.width, viewport.y * Screen.height, 0);
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using UnityEngine;
 
 /// <summary>
 /// A fresh start of the app on a data folder of the test's own.
@@ -37,5 +38,13 @@ public static class Game
         Host.Tap("TutorialEndPopupClose");
         Host.Frames(120);
         return data;
+    }
+
+    /// <summary>
+    /// The text of the active object's TextMesh.
+    /// </summary>
+    public static string Text(string name)
+    {
+        return Host.Find(name).GetComponent<TextMesh>().text;
     }
 }

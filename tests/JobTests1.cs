@@ -5,17 +5,6 @@ using Xunit;
 
 public class JobTests1
 {
-    internal static string Text(string name)
-    {
-        return Host.Find(name).GetComponent<TextMesh>().text;
-    }
-
-    internal static Vector3 Point(string name)
-    {
-        Vector3 v = Camera.main.WorldToViewportPoint(Host.Find(name).transform.position);
-        return new Vector3(v.x * Screen.width, v.y * Screen.height, 0);
-    }
-
     internal static string PlayClassic(string parameters = null)
     {
         string data = Game.StartOnMainMenu(parameters);
@@ -59,9 +48,9 @@ public class JobTests1
         Assert.True(Host.Find("ClassicDot") != null && Host.Find("ExtremeDot") == null);
         Host.Swipe(400);
         Host.Frames(60);
-        Assert.Equal("Extreme", Text("ModeTitle"));
+        Assert.Equal("Extreme", Game.Text("ModeTitle"));
         Assert.True(Host.Find("ExtremeDot") != null && Host.Find("ClassicDot") == null);
-        Assert.Contains("10.000", Text("ReachToUnlock"));
+        Assert.Contains("10.000", Game.Text("ReachToUnlock"));
         Host.Tap("Play");
         Host.Frames(40);
         Assert.Equal("UnlockExtreme", GameEngine.CurrentLayer);
@@ -69,8 +58,8 @@ public class JobTests1
         Host.Frames(30);
         Assert.True(Host.Tap("leftArrow"));
         Host.Frames(60);
-        Assert.Equal("Classic", Text("ModeTitle"));
-        Assert.Contains("0", Text("ClassicBest"));
+        Assert.Equal("Classic", Game.Text("ModeTitle"));
+        Assert.Contains("0", Game.Text("ClassicBest"));
         Host.Tap("Play");
         Host.Frames(60);
         Assert.Equal("GamePlay_Classic", Application.loadedLevelName);
@@ -81,22 +70,22 @@ public class JobTests1
     {
         Game.StartOnMainMenu();
         Transform arrow = Host.Find("rightArrow").transform;
-        Vector3 p = Point("rightArrow");
+        Vector3 p = Host.ScreenPoint(Host.Find("rightArrow"));
         EngineHost.SetMouse(p, true);
         Host.Frames(20);
         Assert.True(arrow.localScale.x < 0.95f);
-        Assert.Equal("Classic", Text("ModeTitle"));
+        Assert.Equal("Classic", Game.Text("ModeTitle"));
         EngineHost.SetMouse(new Vector3(Screen.width / 2f, Screen.height / 2f, 0), false);
         Host.Frames(30);
         Assert.Equal(1f, arrow.localScale.x, 3);
-        Assert.Equal("Classic", Text("ModeTitle"));
+        Assert.Equal("Classic", Game.Text("ModeTitle"));
         Assert.True(Host.Tap("rightArrow"));
         Host.Frames(60);
-        Assert.Equal("Extreme", Text("ModeTitle"));
+        Assert.Equal("Extreme", Game.Text("ModeTitle"));
         InputHandler.inputsEnabled = false;
         Host.Tap("leftArrow");
         Host.Frames(60);
-        Assert.Equal("Extreme", Text("ModeTitle"));
+        Assert.Equal("Extreme", Game.Text("ModeTitle"));
         InputHandler.inputsEnabled = true;
         GameEngine.CurrentLayer = "Wait";
         Host.Tap("ShowSettingMenu");
@@ -116,8 +105,8 @@ public class JobTests1
         Host.Tap("Play");
         Host.Frames(40);
         Assert.Equal("UnlockExtreme", GameEngine.CurrentLayer);
-        Assert.Contains("500", Text("ExtremeCoins"));
-        Assert.Contains("10000", Text("ExtremeMessage"));
+        Assert.Contains("500", Game.Text("ExtremeCoins"));
+        Assert.Contains("10000", Game.Text("ExtremeMessage"));
         Assert.True(Host.Tap("ExtremeModeScreenUseCoins"));
         Host.Frames(60);
         Assert.Equal(200, GUtility.Me.PProgress.Coins);
@@ -147,10 +136,10 @@ public class JobTests1
         PlayClassic();
         EndRound(500, 30);
         Assert.Equal("Game Over", GameEngine.CurrentLayer);
-        Assert.Equal("New Highscore", Text("GameOverTitle"));
+        Assert.Equal("New Highscore", Game.Text("GameOverTitle"));
         Assert.Equal(500, GUtility.Me.PProgress.Modes[0].BestScore);
-        Assert.Equal("500", Text("Score"));
-        Assert.Equal("30", Text("EarnedCoins"));
+        Assert.Equal("500", Game.Text("Score"));
+        Assert.Equal("30", Game.Text("EarnedCoins"));
         Assert.Equal(30, GUtility.Me.PProgress.Coins);
         Assert.Contains("<BestScore>500</BestScore>", File.ReadAllText(Path.Combine(Application.persistentDataPath, "Settings.dat")));
         Assert.True(Host.Tap("ReplyGame"));
@@ -159,7 +148,7 @@ public class JobTests1
         Assert.Equal(50, GUtility.Me.CurPMode.LastPowerCost);
         Assert.Equal(25, GUtility.Me.CurPMode.LastUndoCost);
         EndRound(200);
-        Assert.Equal("Score", Text("GameOverTitle"));
+        Assert.Equal("Score", Game.Text("GameOverTitle"));
         Assert.Equal(500, GUtility.Me.PProgress.Modes[0].BestScore);
         Assert.True(Host.Tap("GoToHome"));
         Host.Frames(60);
@@ -220,7 +209,7 @@ public class JobTests1
         Assert.Equal("Localization", GameEngine.CurrentLayer);
         Assert.True(Host.Tap("Spanish"));
         Host.Frames(90);
-        Assert.Equal("Clásico", Text("ModeTitle"));
+        Assert.Equal("Clásico", Game.Text("ModeTitle"));
         Assert.Equal("Spanish", Host.Find("LangFlag").GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("Settings", GameEngine.CurrentLayer);
         Assert.Null(Host.Find("LangMenuParentObj"));
@@ -228,7 +217,7 @@ public class JobTests1
         Host.Start(data);
         Host.Frames(120);
         Assert.Equal("Spanish", GarviZoTranslator.Translator.usedLanguage);
-        Assert.Equal("Clásico", Text("ModeTitle"));
+        Assert.Equal("Clásico", Game.Text("ModeTitle"));
     }
 
     [Fact] // Job 11

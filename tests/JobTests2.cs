@@ -29,11 +29,6 @@ static class T2
         return Regex.Matches(log, Regex.Escape(what)).Count;
     }
 
-    public static string Text(string name)
-    {
-        return Host.Find(name).GetComponent<TextMesh>().text;
-    }
-
     /// <summary>Raises a PluginManager event, playing the native plugin's part.</summary>
     public static void Raise(string evt, params object[] args)
     {
@@ -149,7 +144,7 @@ public class JobTests2
         Assert.Equal(StoreMenu.Layer, GameEngine.CurrentLayer);
         g.ShowTopNotification("oops", 1);
         Assert.True(g.TopNotification.activeSelf);
-        Assert.Equal(Translator.Translate("oops"), T2.Text("TopNotifText"));
+        Assert.Equal(Translator.Translate("oops"), Game.Text("TopNotifText"));
         Host.Frames(90);
         Assert.False(g.TopNotification.activeSelf);
     }

@@ -147,7 +147,7 @@ public class RuleTests1
         Assert.Equal(120, m.CoinsToUnlockExtreme);
         Assert.False(RateMePopup.Me.ShouldShowPopup());
         ModeChooser.instance.UpdateLocks();
-        Assert.Contains("5.000", JobTests1.Text("ReachToUnlock"));
+        Assert.Contains("5.000", Game.Text("ReachToUnlock"));
     }
 
     [Fact] // Only a classic score at or above the threshold unlocks; then Play starts Extreme directly.
@@ -166,7 +166,7 @@ public class RuleTests1
         Host.Frames(60);
         Host.Swipe(-400);
         Host.Frames(60);
-        Assert.Equal("Classic", JobTests1.Text("ModeTitle"));
+        Assert.Equal("Classic", Game.Text("ModeTitle"));
         Host.Swipe(400);
         Host.Frames(60);
         Assert.NotNull(Host.Find("unlockedExtreme"));
@@ -210,7 +210,7 @@ public class RuleTests1
         Assert.True(Host.Tap("ExtremeModeScreenUseCoins"));
         Host.Frames(40);
         Assert.Equal(299, GUtility.Me.PProgress.Coins);
-        Assert.Contains("enough coins", JobTests1.Text("CustPopupMsg"));
+        Assert.Contains("enough coins", Game.Text("CustPopupMsg"));
         Assert.True(ScreenExtremeMode.Me.isShowed);
         Assert.False(ModeManager.IsExtremeModeUnlocked);
         Assert.True(Host.Tap("BtnNo"));

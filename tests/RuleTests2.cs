@@ -158,13 +158,13 @@ public class RuleTests2
     {
         Game.StartOnMainMenu();
         GameObject right = Host.Find("rightArrow");
-        Vector3 p = Point(right);
+        Vector3 p = Host.ScreenPoint(right);
         // pressed on the right arrow, released on Play: neither fires
         Press(p, true);
-        Press(Point(Host.Find("Play")), false);
+        Press(Host.ScreenPoint(Host.Find("Play")), false);
         Host.Frames(60);
         Assert.Equal("MainMenu", Application.loadedLevelName);
-        Assert.Equal(Translate("classic"), T2.Text("ModeTitle"));
+        Assert.Equal(Translate("classic"), Game.Text("ModeTitle"));
         // a 42 px slide (over sensivity 36) still inside the 77 px collider cancels; 21 px does not
         right.GetComponent<ModeChooserButton>().unselectOnSlide = true;
         Vector3 far = p + new Vector3(30, 30, 0), near = p + new Vector3(15, 15, 0);
@@ -172,23 +172,17 @@ public class RuleTests2
         Press(far, true);
         Press(far, false);
         Host.Frames(60);
-        Assert.Equal(Translate("classic"), T2.Text("ModeTitle"));
+        Assert.Equal(Translate("classic"), Game.Text("ModeTitle"));
         Press(p, true);
         Press(near, true);
         Press(near, false);
         Host.Frames(60);
-        Assert.Equal(Translate("extreme"), T2.Text("ModeTitle"));
+        Assert.Equal(Translate("extreme"), Game.Text("ModeTitle"));
     }
 
     static string Translate(string key)
     {
         return GarviZoTranslator.Translator.Translate(key);
-    }
-
-    static Vector3 Point(GameObject go)
-    {
-        Vector3 v = Camera.main.WorldToViewportPoint(go.transform.position);
-        return new Vector3(v.x * Screen.width, v.y * Screen.height, 0);
     }
 
     static void Press(Vector3 point, bool held)
