@@ -37,11 +37,6 @@ namespace AMPWF
             }
         }
 
-        void Awake()
-        {
-            DontDestroyOnLoad(gameObject);
-        }
-
         public void Show()
         {
             shown = true;
@@ -98,21 +93,12 @@ public enum AMPWFAchievementType
     RoundsWon
 }
 
-/// <summary>The framework's singleton access: creates the component on first use.</summary>
+/// <summary>The framework's singleton access: the component, created on first use and kept across scene loads.</summary>
 public static class AMPWFSingleton<T> where T : MonoBehaviour
 {
-    static T instance;
-
     public static T Instance
     {
-        get
-        {
-            if (instance == null)
-            {
-                instance = new GameObject(typeof(T).Name).AddComponent<T>();
-            }
-            return instance;
-        }
+        get { return SingletonAuto<T>.Me; }
     }
 }
 
