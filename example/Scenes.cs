@@ -99,7 +99,7 @@ public static class Scenes
 
         MainMenu menu = Obj("MainMenu", scene).AddComponent<MainMenu>();
         Wire(menu);
-        Transform menuContent = ContentOf(menu);
+        Transform menuContent = menu.content.transform;
         foreach (string name in new[] { "ShowSettingMenu", "OpenStore", "HighScoreGC", "ShowAchievements", "ShareButton", "MoreGames", "ChangeToMultiplayer", "ShowRewardAd" })
         {
             Btn(name, "MainMenu", menuContent);
@@ -124,7 +124,7 @@ public static class Scenes
 
         SettingMenu settings = Obj("SettingMenu", scene).AddComponent<SettingMenu>();
         Wire(settings);
-        Transform settingsContent = ContentOf(settings);
+        Transform settingsContent = settings.content.transform;
         foreach (string name in new[] { "ShowLangMenu", "HelpOption", "UserChangeReplyKit", "RestorePurchase", "FBLike", "Tweet", "RateNow", "ShareVideo", "CloseSettingMenu" })
         {
             Btn(name, "Settings", settingsContent);
@@ -212,7 +212,7 @@ public static class Scenes
 
     static void StoreButtons(StoreMenu store)
     {
-        Transform content = ContentOf(store);
+        Transform content = store.content.transform;
         for (int i = 0; i < GUtility.InAppKeys.Length; i++)
         {
             Btn("PurchaseItem", StoreMenu.Layer, content, i.ToString(), "PurchaseItem" + i);
@@ -317,18 +317,6 @@ public static class Scenes
         go.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.1f);
         slot++;
         return go;
-    }
-
-    static Transform ContentOf(Component screen)
-    {
-        foreach (FieldInfo f in screen.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-        {
-            if (f.FieldType == typeof(GameObject) && f.Name.ToLowerInvariant().Contains("content"))
-            {
-                return ((GameObject)f.GetValue(screen)).transform;
-            }
-        }
-        return screen.transform;
     }
 
     /// <summary>
