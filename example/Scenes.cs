@@ -80,11 +80,11 @@ public static class Scenes
         Wire(g);
 
         Obj("ModeManager", root.transform).AddComponent<ModeManager>();
-        Wire(Obj("AchievementManager", root.transform).AddComponent<AchievementManager>());
+        Obj("AchievementManager", root.transform).AddComponent<AchievementManager>();
         Obj("PrefabsFactory", root.transform).AddComponent<PrefabsFactory>();
         Obj("InAppsRefresh", root.transform).AddComponent<InAppsRefresh>();
-        Wire(Obj("PhotonClient", root.transform).AddComponent<PhotonClient>());
-        Wire(Obj("FBService", root.transform).AddComponent<FBService>());
+        Obj("PhotonClient", root.transform).AddComponent<PhotonClient>();
+        Obj("FBService", root.transform).AddComponent<FBService>();
         Wire(Obj("SFX", root.transform).AddComponent<SFX>());
         Wire(Obj("BGSound", root.transform).AddComponent<BGSound>());
     }
