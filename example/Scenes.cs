@@ -77,6 +77,7 @@ public static class Scenes
         g.PColors = new[] { Color.white, new Color(1, 0.5f, 0, 1), new Color(0.3f, 0.4f, 1, 1) };
         g.Particle56Tile = Obj("Particle56Tile", g.transform);
         g.Particle56Tile.SetActive(false);
+        g.IOSReplyKitIndicator = Hidden("IOSReplyKitIndicator", g.transform).gameObject;
         Wire(g);
 
         Obj("ModeManager", root.transform).AddComponent<ModeManager>();
@@ -184,6 +185,10 @@ public static class Scenes
         over.Coins = Text(null, overContent, "Coins").GetComponent<TextMesh>();
         over.EarnedCoinTT = Text("earnedCoins", overContent, "EarnedCoins", 1);
         over.EarnedCoinTM = over.EarnedCoinTT.GetComponent<TextMesh>();
+        over.MatchWonTT = Text("matchWon", overContent, "MWon");
+        over.MWon = over.MatchWonTT.GetComponent<TextMesh>();
+        over.MatchLostTT = Text("matchLost", overContent, "MLost");
+        over.MLost = over.MatchLostTT.GetComponent<TextMesh>();
         over.PunchInOutObjects = new List<GameObject>();
         Wire(over, overContent);
 

@@ -1269,6 +1269,12 @@ public class GUtility : Singleton<GUtility>
 
     public void EndOfAdEvent()
     {
+        if (isMoreGamesScreen)
+        {
+            isMoreGamesScreen = false;
+            GameEngine.CurrentLayer = amwpfLastLayer;
+            amwpfLastLayer = string.Empty;
+        }
         if (IsAidemInterstitialOn() && !string.IsNullOrEmpty(InterstitialVariant))
         {
             PluginManager.CacheAdWithVariant(InterstitialVariant);

@@ -167,6 +167,8 @@ public class PluginManager
     public static void ShowMoreGames()
     {
         Log("more games shown");
+        // The screen closes at once; the plugin ends it with its end-of-ad event.
+        if (EndOfAdEvent != null) EndOfAdEvent();
     }
 
     public static void ShowPopup(string title, string message, string[] buttons)

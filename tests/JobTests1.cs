@@ -149,6 +149,7 @@ public class JobTests1
         Assert.Equal(25, GUtility.Me.CurPMode.LastUndoCost);
         EndRound(200);
         Assert.Equal("Score", Game.Text("GameOverTitle"));
+        Assert.Equal("Won 0", Game.Text("MWon"));
         Assert.Equal(500, GUtility.Me.PProgress.Modes[0].BestScore);
         Assert.True(Host.Tap("GoToHome"));
         Host.Frames(60);

@@ -182,6 +182,12 @@ public class JobTests2
         Assert.Contains("[FBService] shared on Facebook", links);
         Assert.Contains("Application.OpenURL: " + GUtility.BEST_SELLER_1, links);
         Assert.Contains("[ShareManager] game shared", links);
+        Assert.Contains("more games shown", T2.Out(() => Host.Tap("MoreGames")));
+        Host.Frames(5);
+        Assert.Equal("MainMenu", GameEngine.CurrentLayer);
+        Assert.True(Host.Tap("OpenStore"));
+        Host.Frames(30);
+        Assert.Equal(StoreMenu.Layer, GameEngine.CurrentLayer);
     }
 
     [Fact] // 18: the challenge screen hides settings and brings them back; login button shows login
@@ -255,6 +261,7 @@ public class JobTests2
         Assert.Equal(!before, GUtility.Me.PProgress.IsReplayKitOn);
         Game.Start(data); // a relaunch without quit: the toggle's own save counts
         Assert.Equal(!before, GUtility.Me.PProgress.IsReplayKitOn);
+        Assert.False(GUtility.Me.IOSReplyKitIndicator.activeSelf);
         Host.Tap("Play");
         Host.Frames(60);
         Assert.Equal("Game Play", GameEngine.CurrentLayer);
