@@ -69,7 +69,7 @@ public static class Scenes
         };
         g.Achievements = new List<Achievement>
         {
-            new Achievement { IOSID = "Achi_Classic_1000", PrefKey = "Achi_Classic_1000", AType = AchievementType.Score, AchiValue = 1000, Mode = GameModes.Classic },
+            new Achievement { IOSID = "Achi_Classic_1000", PrefKey = "Achi_Classic_1000", AType = AchievementType.Score, AchiValue = 1000, Mode = GameModes.Classic, Message = "Classic: 1000 points" },
             new Achievement { IOSID = "Achi_Classic_Combo_4", PrefKey = "Achi_Classic_Combo_4", AType = AchievementType.Combination, AchiValue = 4, Mode = GameModes.Classic },
             new Achievement { IOSID = "Achi_Social_Facebook", PrefKey = "Achi_Social_Facebook", AType = AchievementType.Social, AchiValue = 0, Mode = GameModes.Classic },
             new Achievement { IOSID = "Achi_Social_Twitter", PrefKey = "Achi_Social_Twitter", AType = AchievementType.Social, AchiValue = 0, Mode = GameModes.Classic },
@@ -81,7 +81,7 @@ public static class Scenes
         Wire(g);
 
         Obj("ModeManager", root.transform).AddComponent<ModeManager>();
-        Obj("AchievementManager", root.transform).AddComponent<AchievementManager>();
+        Wire(Obj("AchievementManager", root.transform).AddComponent<AchievementManager>());
         Obj("PrefabsFactory", root.transform).AddComponent<PrefabsFactory>();
         Obj("InAppsRefresh", root.transform).AddComponent<InAppsRefresh>();
         Obj("PhotonClient", root.transform).AddComponent<PhotonClient>();
@@ -325,14 +325,18 @@ public static class Scenes
     }
 
     /// <summary>
-    /// As a scene would: a child object for each unset public object field of the component (under
-    /// parent when given), an empty list or array for each unset collection, and a new value for
-    /// each unset [Serializable] class.
+    /// As a scene would: a child object for each unset public or [SerializeField] object field of
+    /// the component (under parent when given), an empty list or array for each unset collection,
+    /// and a new value for each unset [Serializable] class.
     /// </summary>
     public static void Wire(Component c, Transform parent = null)
     {
-        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
         {
+            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false))
+            {
+                continue;
+            }
             Type t = f.FieldType;
             object value = f.GetValue(c);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))

@@ -114,6 +114,7 @@ public class AchievementManager : Singleton<AchievementManager>
         achi.AchievedTime = System.DateTime.UtcNow;
         achi.IsAchieved = true;
         PlayerPrefs.SetInt(achi.PrefKey, 1);
+        msg = achi.Message;
 
         Singleton<GUtility>.Me.SavePProgres(false);
     }
@@ -130,7 +131,7 @@ public class AchievementManager : Singleton<AchievementManager>
             return;
         }
 
-        StartCoroutine("ShowAchievement");
+        StartCoroutine("ShowAchievement", msg);
     }
 
     IEnumerator ShowAchievement(string msg)

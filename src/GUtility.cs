@@ -2015,8 +2015,8 @@ public class GUtility : Singleton<GUtility>
         moveObj.GetComponentsInChildren<Transform>().ToList().ForEach(o => o.gameObject.layer = LayerMask.NameToLayer("8_GamePaly"));
         moveObj.transform.localScale = new Vector3(1, 1, 1);
         moveObj.SetActive(true);
-        moveObj.transform.position = pos;
         pos.z -= 0.25f;
+        moveObj.transform.position = pos;
         return moveObj;
     }
 
@@ -2602,6 +2602,8 @@ public class GUtility : Singleton<GUtility>
                 // The speed-check message sets raw text rather than translator keys.
                 MMesTitle.text = "Wait";
                 MMesData.text = CHECK_NET_SPEED;
+                MMesTitleTTrans.key = string.Empty;
+                MMesDataTTrans.key = string.Empty;
                 break;
             case MMesType.FriendStatus:
                 MMesTitleTTrans.key = "wait";
@@ -2614,6 +2616,7 @@ public class GUtility : Singleton<GUtility>
                 break;
             case MMesType.LowInternetSpeed:
                 MMesData.text = LOW_NET_SPEED;
+                MMesDataTTrans.key = string.Empty;
                 MMesTitleTTrans.key = "oops";
                 MMesButton.SetActive(true);
                 break;

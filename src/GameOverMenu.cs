@@ -493,6 +493,7 @@ public class GameOverMenu : MonoBehaviour {
 		} else {
 			if (Singleton<GUtility>.Me.CurEMode.IsMultiplyer && status.ToLower ().Contains ("win")) {
 				pos = MeWinValue.transform.position - new Vector3 (0f, 0f, -0.25f);
+				coinToAdd = Singleton<GUtility>.Me.CoinEarned;
 				// The coin color depends on whether this player joined the room first or second.
 				coinColor = Singleton<GUtility>.Me.PlayerState == PlayerStates.InRoomAs1st ? Singleton<GUtility>.Me.PColors [1] : Singleton<GUtility>.Me.PColors [2];
 

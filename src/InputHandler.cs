@@ -28,10 +28,10 @@ public class InputHandler : MonoBehaviour {
 
 	Vector3 beganPosition = Vector3.zero;
 	/// <summary>
-	/// Overwritten in Awake with a thirtieth of the GUI camera width, so a 1080-pixel camera gives
+	/// Set in Awake to a thirtieth of the GUI camera width, so a 1080-pixel camera gives
 	/// 36 pixels of drag before a slide cancels a press.
 	/// </summary>
-	public float sensivity = Screen.width / 30;
+	public float sensivity;
 	int beganButtonTouchID;
 
 	public static AbstractButtonScript beganButton;
@@ -129,6 +129,10 @@ public class InputHandler : MonoBehaviour {
 				button.SetUnselected();
 				button.ButtonUp();
 				
+			} else if(beganButton != null
+			   && beganButtonTouchID == ID) {
+				
+				beganButton.SetUnselected();
 			}
 			
 			endedButton = button;

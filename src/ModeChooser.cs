@@ -109,7 +109,7 @@ public class ModeChooser : MonoBehaviour {
 		InputHandler.OnTouchMoved += TouchMoved;
 		InputHandler.OnTouchEnded += TouchEnded;
 		
-		StartCoroutine(SmoothMoveToInt());
+		StartCoroutine("SmoothMoveToInt");
 	}
 
 	void OnDisable() {
@@ -123,6 +123,7 @@ public class ModeChooser : MonoBehaviour {
 	public void ResetSelectedMode () {
 		if (modes != null) {
 			this.selectedMode = 0;
+			this.lastSelectedMode = 0;
 			this.targetSelectedMode = this.selectedMode;
 			UpdateSelectModeButton ();
 			
@@ -453,7 +454,7 @@ public class ModeChooser : MonoBehaviour {
 				}
 			}
 			// The loop runs until StopCoroutine in OnDisable or the object is disabled; it is
-			// started with an IEnumerator, not by name.
+			// started by name, so that StopCoroutine finds it.
 			yield return new WaitForEndOfFrame();
 		}
 	}

@@ -163,6 +163,7 @@ public class ScreenExtremeMode : MonoBehaviour
 				ModeChooser.instance.UpdateLocks();
 			}
 			HideUnlockExtremeModeScreen(0f);
+			StopCoroutine("ShowScreenCoro");
 			if (layerToExit.Equals("MainMenu") && !GameEngine.CurrentLayer.Equals("MainMenu"))
 			{
 				GameEngine.CurrentLayer = "MainMenu";

@@ -56,6 +56,11 @@ public class JobTests1
         Assert.Equal("UnlockExtreme", GameEngine.CurrentLayer);
         Assert.True(Host.Tap("NoThanksExtremeModeScreen"));
         Host.Frames(30);
+        ModeChooser.instance.ResetSelectedMode();
+        Assert.Equal("Classic", Game.Text("ModeTitle"));
+        Assert.NotNull(Host.Find("ClassicDot"));
+        Assert.True(Host.Tap("rightArrow"));
+        Host.Frames(60);
         Assert.True(Host.Tap("leftArrow"));
         Host.Frames(60);
         Assert.Equal("Classic", Game.Text("ModeTitle"));
@@ -108,6 +113,11 @@ public class JobTests1
         Assert.Contains("500", Game.Text("ExtremeCoins"));
         Assert.Contains("10000", Game.Text("ExtremeMessage"));
         Assert.True(Host.Tap("ExtremeModeScreenUseCoins"));
+        for (int i = 0; i < 6; i++)
+        {
+            Host.Frames(1);
+            Assert.NotEqual("UnlockExtreme", GameEngine.CurrentLayer);
+        }
         Host.Frames(60);
         Assert.Equal(200, GUtility.Me.PProgress.Coins);
         Assert.True(ModeManager.IsExtremeTemporaryUnlocked);
@@ -151,6 +161,12 @@ public class JobTests1
         Assert.Equal("Score", Game.Text("GameOverTitle"));
         Assert.Equal("Won 0", Game.Text("MWon"));
         Assert.Equal(500, GUtility.Me.PProgress.Modes[0].BestScore);
+        GUtility.Me.CurEMode.IsMultiplyer = true;
+        GUtility.Me.CoinEarned = 40;
+        SingletonAuto<NotificationCentre>.Me.PostNotification(new Notification(GUtility.Me, "ShowGameOver", new GameOverData { Status = "win" }));
+        Host.Frames(120);
+        Assert.Equal(70, GUtility.Me.PProgress.Coins);
+        GUtility.Me.CurEMode.IsMultiplyer = false;
         Assert.True(Host.Tap("GoToHome"));
         Host.Frames(60);
         Assert.Equal("MainMenu", Application.loadedLevelName);

@@ -53,6 +53,9 @@ public class JobTests2
         Achievement a = T2.Saved("Achi_Classic_1000");
         Assert.True(a.IsAchieved);
         Assert.NotEqual(default(DateTime), a.AchievedTime);
+        AchievementManager.Me.ShowMessage();
+        Host.Frames(30);
+        Assert.Equal("Classic: 1000 points", Game.Text("AchievementMsg"));
         DateTime stamp = a.AchievedTime;
         Host.Run("quit");
         Game.Start(data);
