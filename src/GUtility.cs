@@ -980,7 +980,7 @@ public class GUtility : Singleton<GUtility>
 
     public void ReportMPAMPWFHighScore(int score)
     {
-        AMPWFHandler.ReportAdditiveHighscore((float)score);
+        AMPWFHandler.ReportAdditiveHighscore(score);
     }
 
     public void OpenLeaderBoards()
@@ -1461,7 +1461,7 @@ public class GUtility : Singleton<GUtility>
     {
         // A missing or unparsable parameter gives 0, which means no interstitial block after a
         // video.
-        var delay = (float)0;
+        var delay = 0f;
         var delayStr = Me.GetAidemRemoteParameter("GAME_DELAY_AD_AFTER_VIDEO");
         if (!string.IsNullOrEmpty(delayStr))
         {

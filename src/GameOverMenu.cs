@@ -288,7 +288,7 @@ public class GameOverMenu : MonoBehaviour {
 		for (float t = 0; t < 1; t += Time.unscaledDeltaTime / animationDuration) {
 			// Shows a linear share of the score. For a score of 500 at t = 0.5, the label reads
 			// 250.
-			Score.text = ((int)Mathf.RoundToInt (Singleton<GUtility>.Me.Score * t)).ToString ();
+			Score.text = Mathf.RoundToInt (Singleton<GUtility>.Me.Score * t).ToString ();
 			yield return new WaitForEndOfFrame ();
 		}
 		// The loop ends before t reaches 1, so the exact final value is written here.
@@ -326,7 +326,7 @@ public class GameOverMenu : MonoBehaviour {
 		// Lets the 0.5-second scale-in of the coin group finish before its count starts.
 		yield return StartCoroutine (GameEngine.Wait (0.54f));
 		for (float t = 0; t < 1; t += Time.unscaledDeltaTime / animationDuration) {
-			EarnedCoinTM.text = ((int)Mathf.RoundToInt (Singleton<GUtility>.Me.CoinEarned * t)).ToString ();
+			EarnedCoinTM.text = Mathf.RoundToInt (Singleton<GUtility>.Me.CoinEarned * t).ToString ();
 			yield return new WaitForEndOfFrame ();
 		}
 		EarnedCoinTM.text = Singleton<GUtility>.Me.CoinEarned.ToString ();

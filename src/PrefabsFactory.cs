@@ -32,7 +32,7 @@ public class PrefabsFactory : MonoBehaviour
 		if (p.sampleGO != null)
 		{
 			p.parent = new GameObject(p.sampleGO.name + "_Warehouse");
-			p.parent.transform.SetParent(base.transform);
+			p.parent.transform.SetParent(transform);
 			p.parent.transform.localPosition = default(Vector3);
 			p.freeGO = new LinkedList<GameObject>();
 			p.usedGO = new LinkedList<GameObject>();
@@ -175,11 +175,11 @@ public class PrefabsFactory : MonoBehaviour
 			{
 				CreateNewInstance();
 			}
-			GameObject value2 = freeGO.First.Value;
+			GameObject newInstance = freeGO.First.Value;
 			freeGO.RemoveFirst();
-			usedGO.AddLast(value2);
-			value2.SetActive(true);
-			return value2;
+			usedGO.AddLast(newInstance);
+			newInstance.SetActive(true);
+			return newInstance;
 		}
 
 		public void CreateNewInstance()

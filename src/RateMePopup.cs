@@ -133,9 +133,7 @@ public class RateMePopup : MonoBehaviour
 		int counter = 10;
 		while (true)
 		{
-			int num = counter;
-			counter = num - 1;
-			if (num <= 0)
+			if (counter-- <= 0)
 			{
 				break;
 			}
@@ -189,7 +187,7 @@ public class RateMePopup : MonoBehaviour
 		if (layerToExit.Equals("MainMenu") && !GameEngine.CurrentLayer.Equals("MainMenu"))
 		{
 			GameEngine.CurrentLayer = "MainMenu";
-			if ((UnityEngine.Object)MainMenu.ins != (UnityEngine.Object)null && !MainMenu.ins.isShowed)
+			if (MainMenu.ins != null && !MainMenu.ins.isShowed)
 			{
 				SingletonAuto<NotificationCentre>.Me.PostNotification(this, "ShowMainMenu");
 			}
@@ -201,7 +199,7 @@ public class RateMePopup : MonoBehaviour
 		else if (layerToExit.Equals("Game Over"))
 		{
 			GameEngine.CurrentLayer = "Game Over";
-			SingletonAuto<NotificationCentre>.Me.PostNotification(new global::IxlaVel.Gaming.Engine.Notification(this, "ShowGameOver", GameOverMenu.ins.lastData));
+			SingletonAuto<NotificationCentre>.Me.PostNotification(new Notification(this, "ShowGameOver", GameOverMenu.ins.lastData));
 		}
 		InputHandler.inputsEnabled = true;
 	}

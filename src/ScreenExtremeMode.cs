@@ -78,14 +78,14 @@ public class ScreenExtremeMode : MonoBehaviour
 	public void NoThanksExtremeModeScreen(ButtonEventArgs args)
 	{
 		HideUnlockExtremeModeScreen(0f);
-		if ((UnityEngine.Object)ModeChooser.instance != (UnityEngine.Object)null)
+		if (ModeChooser.instance != null)
 		{
 			ModeChooser.instance.UpdateLocks();
 		}
 		if (layerToExit.Equals("MainMenu") && !GameEngine.CurrentLayer.Equals("MainMenu"))
 		{
 			GameEngine.CurrentLayer = "MainMenu";
-			if ((UnityEngine.Object)MainMenu.ins != (UnityEngine.Object)null && !MainMenu.ins.isShowed)
+			if (MainMenu.ins != null && !MainMenu.ins.isShowed)
 			{
 				SingletonAuto<NotificationCentre>.Me.PostNotification(this, "ShowMainMenu");
 			}
@@ -97,7 +97,7 @@ public class ScreenExtremeMode : MonoBehaviour
 		else if (layerToExit.Equals("Game Over"))
 		{
 			GameEngine.CurrentLayer = "Game Over";
-			SingletonAuto<NotificationCentre>.Me.PostNotification(new global::IxlaVel.Gaming.Engine.Notification(this, "ShowGameOver", GameOverMenu.ins.lastData));
+			SingletonAuto<NotificationCentre>.Me.PostNotification(new Notification(this, "ShowGameOver", GameOverMenu.ins.lastData));
 		}
 		// Stops the show coroutine so its layer-forcing loop cannot pull the layer back to
 		// UnlockExtreme.
@@ -110,14 +110,14 @@ public class ScreenExtremeMode : MonoBehaviour
 	/// </summary>
 	public void VideoWatched()
 	{
-		if ((UnityEngine.Object)ModeChooser.instance != (UnityEngine.Object)null)
+		if (ModeChooser.instance != null)
 		{
 			ModeChooser.instance.UpdateLocks();
 		}
 		if (layerToExit.Equals("MainMenu") && !GameEngine.CurrentLayer.Equals("MainMenu"))
 		{
 			GameEngine.CurrentLayer = "MainMenu";
-			if ((UnityEngine.Object)MainMenu.ins != (UnityEngine.Object)null && !MainMenu.ins.isShowed)
+			if (MainMenu.ins != null && !MainMenu.ins.isShowed)
 			{
 				SingletonAuto<NotificationCentre>.Me.PostNotification(this, "ShowMainMenu");
 			}
@@ -127,12 +127,12 @@ public class ScreenExtremeMode : MonoBehaviour
 		{
 			GameEngine.CurrentLayer = "Game Play";
 			// "1" is the mode argument that ChangeMode receives to switch into extreme mode.
-			SingletonAuto<NotificationCentre>.Me.PostNotification(new global::IxlaVel.Gaming.Engine.Notification(this, "ChangeMode", new ButtonEventArgs(this, "1", base.gameObject)));
+			SingletonAuto<NotificationCentre>.Me.PostNotification(new Notification(this, "ChangeMode", new ButtonEventArgs(this, "1", gameObject)));
 		}
 		else if (layerToExit.Equals("Game Over"))
 		{
 			GameEngine.CurrentLayer = "Game Over";
-			SingletonAuto<NotificationCentre>.Me.PostNotification(new global::IxlaVel.Gaming.Engine.Notification(this, "ChangeMode", new ButtonEventArgs(this, "1", base.gameObject)));
+			SingletonAuto<NotificationCentre>.Me.PostNotification(new Notification(this, "ChangeMode", new ButtonEventArgs(this, "1", gameObject)));
 		}
 	}
 
@@ -158,7 +158,7 @@ public class ScreenExtremeMode : MonoBehaviour
 			Singleton<GUtility>.Me.SavePProgres(false);
 			// The unlock is only temporary; persisting it is left to ModeManager.
 			ModeManager.IsExtremeTemporaryUnlocked = true;
-			if ((UnityEngine.Object)ModeChooser.instance != (UnityEngine.Object)null)
+			if (ModeChooser.instance != null)
 			{
 				ModeChooser.instance.UpdateLocks();
 			}
@@ -167,7 +167,7 @@ public class ScreenExtremeMode : MonoBehaviour
 			if (layerToExit.Equals("MainMenu") && !GameEngine.CurrentLayer.Equals("MainMenu"))
 			{
 				GameEngine.CurrentLayer = "MainMenu";
-				if ((UnityEngine.Object)MainMenu.ins != (UnityEngine.Object)null && !MainMenu.ins.isShowed)
+				if (MainMenu.ins != null && !MainMenu.ins.isShowed)
 				{
 					SingletonAuto<NotificationCentre>.Me.PostNotification(this, "ShowMainMenu");
 				}
@@ -176,13 +176,13 @@ public class ScreenExtremeMode : MonoBehaviour
 			else if (layerToExit.Equals("Game Play"))
 			{
 				GameEngine.CurrentLayer = "Game Play";
-				SingletonAuto<NotificationCentre>.Me.PostNotification(new global::IxlaVel.Gaming.Engine.Notification(this, "ChangeMode", new ButtonEventArgs(this, "1", base.gameObject)));
+				SingletonAuto<NotificationCentre>.Me.PostNotification(new Notification(this, "ChangeMode", new ButtonEventArgs(this, "1", gameObject)));
 			}
 			else if (layerToExit.Equals("Game Over"))
 			{
 				// Here the mode change is posted before the layer switch, unlike the Game Play
 				// path.
-				SingletonAuto<NotificationCentre>.Me.PostNotification(new global::IxlaVel.Gaming.Engine.Notification(this, "ChangeMode", new ButtonEventArgs(this, "1", base.gameObject)));
+				SingletonAuto<NotificationCentre>.Me.PostNotification(new Notification(this, "ChangeMode", new ButtonEventArgs(this, "1", gameObject)));
 				GameEngine.CurrentLayer = "Game Over";
 			}
 		}
@@ -251,9 +251,7 @@ public class ScreenExtremeMode : MonoBehaviour
 		int counter = 10;
 		while (true)
 		{
-			int num = counter;
-			counter = num - 1;
-			if (num <= 0)
+			if (counter-- <= 0)
 			{
 				break;
 			}
