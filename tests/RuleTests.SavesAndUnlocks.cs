@@ -3,7 +3,7 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using Xunit;
 
-public class RuleTests1
+public partial class RuleTests
 {
     static string Saved(string data)
     {
@@ -13,7 +13,7 @@ public class RuleTests1
     [Fact] // Save throttle: 2 s of real time between non-forced saves; pause and quit always write.
     public void QuickSavesAreDroppedButPauseAndQuitAlwaysWrite()
     {
-        string data = JobTests1.PlayClassic();
+        string data = JobTests.PlayClassic();
         Host.Frames(130);
         GUtility g = GUtility.Me;
         g.PProgress.Coins = 1;
@@ -153,13 +153,13 @@ public class RuleTests1
     [Fact] // Only a classic score at or above the threshold unlocks; then Play starts Extreme directly.
     public void ScoreBelowThresholdKeepsExtremeLockedAndAtThresholdUnlocksIt()
     {
-        JobTests1.PlayClassic("GAME_RATE_ME_HIGHSCORE_RATIO=9\n");
-        JobTests1.EndRound(9999);
+        JobTests.PlayClassic("GAME_RATE_ME_HIGHSCORE_RATIO=9\n");
+        JobTests.EndRound(9999);
         Assert.False(ModeManager.IsExtremeModeUnlocked);
         Assert.Equal(0, AppleTVPrefs.GetInt("ExtremeModeUnlocked"));
         Host.Tap("ReplyGame");
         Host.Frames(90);
-        JobTests1.EndRound(10000);
+        JobTests.EndRound(10000);
         Assert.True(ModeManager.IsExtremePersistentUnlocked);
         Assert.Equal(5, AppleTVPrefs.GetInt("ExtremeModeUnlocked"));
         Host.Tap("GoToHome");
@@ -190,7 +190,7 @@ public class RuleTests1
         Assert.Equal("GamePlay_Challenge", Application.loadedLevelName);
         GUtility.Me.StartClassicMode();
         Host.Frames(60);
-        JobTests1.EndRound(10000);
+        JobTests.EndRound(10000);
         Assert.Equal("Game Over", GameEngine.CurrentLayer);
         Assert.True(ModeManager.IsExtremePersistentUnlocked);
         Host.Run("quit");

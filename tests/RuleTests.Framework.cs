@@ -4,14 +4,14 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using Xunit;
 
-public class RuleTests2
+public partial class RuleTests
 {
     [Fact] // score goals at or above, combination goals exact, per mode; a reached goal is not reported again
     public void AchievementMatching()
     {
         Game.StartOnMainMenu();
         AchievementManager m = AchievementManager.Me;
-        string log = T2.Out(() =>
+        string log = Steps.Out(() =>
         {
             m.CheckAchievement(999, AchievementType.Score, GameModes.Classic);
             m.CheckAchievement(1000, AchievementType.Score, GameModes.Challenge);
@@ -20,19 +20,19 @@ public class RuleTests2
         });
         Assert.DoesNotContain("reported", log);
         Assert.DoesNotContain(GUtility.Me.PProgress.Achievements, a => a.IsAchieved);
-        log = T2.Out(() =>
+        log = Steps.Out(() =>
         {
             m.CheckAchievement(1000, AchievementType.Score, GameModes.Classic);
             m.CheckAchievement(4, AchievementType.Combination, GameModes.Classic);
         });
-        Assert.Equal(1, T2.Count(log, "achievement Achi_Classic_1000 reported"));
-        Assert.Equal(1, T2.Count(log, "achievement Achi_Classic_Combo_4 reported"));
-        var stamp = T2.Saved("Achi_Classic_Combo_4").AchievedTime;
+        Assert.Equal(1, Steps.Count(log, "achievement Achi_Classic_1000 reported"));
+        Assert.Equal(1, Steps.Count(log, "achievement Achi_Classic_Combo_4 reported"));
+        var stamp = Steps.Saved("Achi_Classic_Combo_4").AchievedTime;
         Host.Frames(1);
-        log = T2.Out(() => m.CheckAchievement(4, AchievementType.Combination, GameModes.Classic));
+        log = Steps.Out(() => m.CheckAchievement(4, AchievementType.Combination, GameModes.Classic));
         Assert.DoesNotContain("reported", log);
-        Assert.Equal(stamp, T2.Saved("Achi_Classic_Combo_4").AchievedTime);
-        Assert.False(T2.Saved("Achi_Social_Facebook").IsAchieved);
+        Assert.Equal(stamp, Steps.Saved("Achi_Classic_Combo_4").AchievedTime);
+        Assert.False(Steps.Saved("Achi_Social_Facebook").IsAchieved);
     }
 
     [Fact] // after Never the rate counter stays frozen at -1, across a relaunch too
@@ -138,7 +138,7 @@ public class RuleTests2
         // ShowSettingMenu(ButtonEventArgs) answers a post without data; GPLoginLogou() takes none
         nc.PostNotification(GUtility.Me, "ShowSettingMenu");
         Assert.Equal("Settings", GameEngine.CurrentLayer);
-        Assert.Contains("sign-in failed", T2.Out(() => nc.PostNotification(GUtility.Me, "GPLoginLogou")));
+        Assert.Contains("sign-in failed", Steps.Out(() => nc.PostNotification(GUtility.Me, "GPLoginLogou")));
         nc.PostNotification(new Notification(GUtility.Me, "HighScore", new ButtonEventArgs(GUtility.Me, "classic", null)));
         Assert.Equal("Wait", GameEngine.CurrentLayer);
         Host.Frames(30);

@@ -11,8 +11,8 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Shared steps of T2's tests: the printed log of an action, a text on screen, a plugin event.</summary>
-static class T2
+/// <summary>Shared steps of the tests: the printed log of an action, a plugin event, a saved achievement.</summary>
+static class Steps
 {
     public static string Out(Action action)
     {
@@ -42,15 +42,15 @@ static class T2
     }
 }
 
-public class JobTests2
+public partial class JobTests
 {
-    [Fact] // 13: a score goal is reported, stamped once, saved; FetchStatus reads it unlocked
-    public void Job13_AchievementUnlockIsReportedStampedAndSaved()
+    [Fact] // a score goal is reported, stamped once, saved; FetchStatus reads it unlocked
+    public void AchievementUnlockIsReportedStampedAndSaved()
     {
         string data = Game.StartOnMainMenu();
-        string log = T2.Out(() => AchievementManager.Me.CheckAchievement(1200, AchievementType.Score, GameModes.Classic));
-        Assert.Equal(1, T2.Count(log, "achievement Achi_Classic_1000 reported"));
-        Achievement a = T2.Saved("Achi_Classic_1000");
+        string log = Steps.Out(() => AchievementManager.Me.CheckAchievement(1200, AchievementType.Score, GameModes.Classic));
+        Assert.Equal(1, Steps.Count(log, "achievement Achi_Classic_1000 reported"));
+        Achievement a = Steps.Saved("Achi_Classic_1000");
         Assert.True(a.IsAchieved);
         Assert.NotEqual(default(DateTime), a.AchievedTime);
         AchievementManager.Me.ShowMessage();
@@ -59,23 +59,23 @@ public class JobTests2
         DateTime stamp = a.AchievedTime;
         Host.Run("quit");
         Game.Start(data);
-        Assert.True(T2.Saved("Achi_Classic_1000").IsAchieved);
-        Assert.Equal(stamp, T2.Saved("Achi_Classic_1000").AchievedTime);
+        Assert.True(Steps.Saved("Achi_Classic_1000").IsAchieved);
+        Assert.Equal(stamp, Steps.Saved("Achi_Classic_1000").AchievedTime);
         AchievementManager.Me.FetchStatus();
         Assert.True(GUtility.Me.Achievements.First(x => x.IOSID == "Achi_Classic_1000").IsAchieved);
     }
 
-    [Fact] // 14: shop button fails unpaid, paid purchases grant, restore answers, set-up retried, offline message
-    public void Job14_PurchasesThroughTheStore()
+    [Fact] // shop button fails unpaid, paid purchases grant, restore answers, set-up retried, offline message
+    public void PurchasesThroughTheStore()
     {
         // the launch's set-up success comes before InAppsRefresh listens: it retries, then goes
-        string setUp = T2.Out(() => { Game.StartOnMainMenu(); Host.Frames(600); });
-        Assert.Equal(2, T2.Count(setUp, "in-apps set up"));
+        string setUp = Steps.Out(() => { Game.StartOnMainMenu(); Host.Frames(600); });
+        Assert.Equal(2, Steps.Count(setUp, "in-apps set up"));
         Assert.Null(Host.Find("InAppsRefresh"));
         Assert.True(Host.Tap("OpenStore"));
         Host.Frames(30);
         Assert.Equal(StoreMenu.Layer, GameEngine.CurrentLayer);
-        string log = T2.Out(() => Host.Tap("PurchaseItem2"));
+        string log = Steps.Out(() => Host.Tap("PurchaseItem2"));
         Assert.Contains("purchase of INAPP_COINS_SMALL not paid", log);
         Host.Frames(30);
         Assert.Equal(Translator.Translate("purchaseFail"), GUtility.Me.CustPopupMsgTM.text);
@@ -93,31 +93,31 @@ public class JobTests2
         Host.Tap("BtnOK");
         Host.Frames(30);
         Host.Run("offline");
-        log = T2.Out(() => Host.Tap("PurchaseItem1"));
+        log = Steps.Out(() => Host.Tap("PurchaseItem1"));
         Host.Frames(30);
         Assert.DoesNotContain("purchase of", log);
         Assert.Equal(Translator.Translate("checkInternet"), GUtility.Me.CustPopupMsgTM.text);
     }
 
-    [Fact] // 15: a watched video adds GAME_REWARD_VIDEO coins and holds the game-over interstitial back
-    public void Job15_RewardVideoAddsCoinsAndHoldsInterstitialsBack()
+    [Fact] // a watched video adds GAME_REWARD_VIDEO coins and holds the game-over interstitial back
+    public void RewardVideoAddsCoinsAndHoldsInterstitialsBack()
     {
         Game.StartOnMainMenu("GAME_REWARD_VIDEO=25\nGAME_DELAY_AD_AFTER_VIDEO=8\n");
         Assert.True(Host.Tap("ShowRewardAd"));
         Assert.Equal(25, GUtility.Me.PProgress.Coins);
-        Assert.Contains("banner shown: MENU", T2.Out(() => GUtility.Me.ShowBannerMenu()));
+        Assert.Contains("banner shown: MENU", Steps.Out(() => GUtility.Me.ShowBannerMenu()));
         Host.Tap("Play");
         Host.Frames(60);
         Assert.Equal("GamePlay_Classic", Application.loadedLevelName);
-        string log = T2.Out(() => { BoardBehaviour.Me.StartCoroutine(BoardBehaviour.Me.GameOver(true, GameOverReason.BoardFill)); Host.Frames(120); });
+        string log = Steps.Out(() => { BoardBehaviour.Me.StartCoroutine(BoardBehaviour.Me.GameOver(true, GameOverReason.BoardFill)); Host.Frames(120); });
         Assert.DoesNotContain("ad shown: GAMEOVER_AD", log);
         Host.Frames(600);
-        log = T2.Out(() => { BoardBehaviour.Me.StartCoroutine(BoardBehaviour.Me.GameOver(true, GameOverReason.BoardFill)); Host.Frames(120); });
+        log = Steps.Out(() => { BoardBehaviour.Me.StartCoroutine(BoardBehaviour.Me.GameOver(true, GameOverReason.BoardFill)); Host.Frames(120); });
         Assert.Contains("ad shown: GAMEOVER_AD", log);
     }
 
-    [Fact] // 16: one popup at a time, translated, Yes/No routed by the alert; menu message and top notification
-    public void Job16_MessagesShowAndReturnToTheirLayer()
+    [Fact] // one popup at a time, translated, Yes/No routed by the alert; menu message and top notification
+    public void MessagesShowAndReturnToTheirLayer()
     {
         Game.StartOnMainMenu();
         GUtility g = GUtility.Me;
@@ -152,20 +152,20 @@ public class JobTests2
         Assert.False(g.TopNotification.activeSelf);
     }
 
-    [Fact] // 17: like pays its remote coins once after 10 s away; share, rate and store links go out
-    public void Job17_SocialRewardsAndLinks()
+    [Fact] // like pays its remote coins once after 10 s away; share, rate and store links go out
+    public void SocialRewardsAndLinks()
     {
         Game.StartOnMainMenu("GAME_REWARD_FACEBOOK=40\nGAME_REWARD_TWITTER=30\n");
         Host.Tap("ShowSettingMenu");
         Assert.Equal("Settings", GameEngine.CurrentLayer);
-        Assert.Contains("Application.OpenURL: https://twitter.com/", T2.Out(() => Host.Tap("Tweet")));
+        Assert.Contains("Application.OpenURL: https://twitter.com/", Steps.Out(() => Host.Tap("Tweet")));
         Host.Run("pause");
         Host.Frames(540);
         Host.Run("resume");
         Assert.Equal(0, GUtility.Me.PProgress.Coins);
         for (int i = 0; i < 2; i++)
         {
-            string log = T2.Out(() => Host.Tap("FBLike"));
+            string log = Steps.Out(() => Host.Tap("FBLike"));
             Assert.Contains("Application.OpenURL: http://www.facebook.com/valtarogames", log);
             Host.Run("pause");
             Host.Frames(660);
@@ -173,7 +173,7 @@ public class JobTests2
             Assert.Equal(40, GUtility.Me.PProgress.Coins);
             Assert.True(GUtility.Me.PProgress.IsAppLikedOnFacebook);
         }
-        string links = T2.Out(() =>
+        string links = Steps.Out(() =>
         {
             Host.Tap("RateNow");
             Host.Tap("ShareGame");
@@ -185,7 +185,7 @@ public class JobTests2
         Assert.Contains("[FBService] shared on Facebook", links);
         Assert.Contains("Application.OpenURL: " + GUtility.BEST_SELLER_1, links);
         Assert.Contains("[ShareManager] game shared", links);
-        Assert.Contains("more games shown", T2.Out(() => Host.Tap("MoreGames")));
+        Assert.Contains("more games shown", Steps.Out(() => Host.Tap("MoreGames")));
         Host.Frames(5);
         Assert.Equal("MainMenu", GameEngine.CurrentLayer);
         Assert.True(Host.Tap("OpenStore"));
@@ -193,8 +193,8 @@ public class JobTests2
         Assert.Equal(StoreMenu.Layer, GameEngine.CurrentLayer);
     }
 
-    [Fact] // 18: the challenge screen hides settings and brings them back; login button shows login
-    public void Job18_ChallengeScreenAndLoginButton()
+    [Fact] // the challenge screen hides settings and brings them back; login button shows login
+    public void ChallengeScreenAndLoginButton()
     {
         Game.StartOnMainMenu();
         Host.Tap("ShowSettingMenu");
@@ -202,17 +202,17 @@ public class JobTests2
         Assert.True(Host.Tap("HighScore"));
         Assert.Equal("Wait", GameEngine.CurrentLayer);
         Assert.False(SettingMenu.ins.content.activeSelf);
-        string log = T2.Out(() => Host.Frames(30));
+        string log = Steps.Out(() => Host.Frames(30));
         Assert.Contains("challenge screen shown: Highscore classic", log);
         Assert.Equal("Settings", GameEngine.CurrentLayer);
         Assert.True(SettingMenu.ins.content.activeSelf);
-        log = T2.Out(() => { Host.Tap("GPLoginLogou"); Host.Frames(5); });
+        log = Steps.Out(() => { Host.Tap("GPLoginLogou"); Host.Frames(5); });
         Assert.Contains("sign-in failed", log);
         Assert.True(Host.Find("LoginText") != null && Host.Find("LogoutText") == null);
     }
 
-    [Fact] // 19: launch merge takes larger coins and scores, smaller popup states; server rewards apply
-    public void Job19_CloudMergeAndServerRewards()
+    [Fact] // launch merge takes larger coins and scores, smaller popup states; server rewards apply
+    public void CloudMergeAndServerRewards()
     {
         string data = Game.StartOnMainMenu();
         GUtility.Me.PProgress.Coins = 900;
@@ -222,18 +222,18 @@ public class JobTests2
         Assert.Equal(900, GUtility.Me.PProgress.Coins);
         Assert.Equal(5000, GUtility.Me.PProgress.Modes[0].BestScore);
         Assert.Equal(-1, RateMePopup.actHighscores);
-        T2.Raise("GetRewardSuccessEvent", "coins", 100);
-        T2.Raise("GetRewardSuccessEvent", "SCORE_EXTREME", 1234);
+        Steps.Raise("GetRewardSuccessEvent", "coins", 100);
+        Steps.Raise("GetRewardSuccessEvent", "SCORE_EXTREME", 1234);
         Assert.Equal(1000, GUtility.Me.PProgress.Coins);
         Assert.Equal(1234, GUtility.Me.PProgress.Modes[1].BestScore);
         Assert.Equal(1000, AppleTVPrefs.GetInt("CC_Coins"));
     }
 
-    [Fact] // 20: shortcuts start Classic or go to multiplayer; leaving multiplayer asks and records a loss
-    public void Job20_ShortcutsAndMultiplayerExit()
+    [Fact] // shortcuts start Classic or go to multiplayer; leaving multiplayer asks and records a loss
+    public void ShortcutsAndMultiplayerExit()
     {
         Game.StartOnMainMenu();
-        T2.Raise("StartWithShortcutItemEvent", "classic");
+        Steps.Raise("StartWithShortcutItemEvent", "classic");
         Host.Frames(30);
         Assert.Equal("GamePlay_Classic", Application.loadedLevelName);
         GUtility.Me.SetGameStatstict("win");
@@ -248,14 +248,14 @@ public class JobTests2
         Assert.Equal(1, GUtility.Me.CurPMode.MatchLost);
         Assert.Equal(1, GUtility.Me.CurPMode.ContiLost);
         Assert.Equal(0, GUtility.Me.CurPMode.ContiWon);
-        T2.Raise("StartWithShortcutItemEvent", "multiplayer");
+        Steps.Raise("StartWithShortcutItemEvent", "multiplayer");
         Host.Frames(30);
         Assert.Equal("Multiplayer", GUtility.Me.GoToMenu);
         Assert.Equal("MainMenu", Application.loadedLevelName);
     }
 
-    [Fact] // 21: the recording toggle is saved; no indicator where recording is unavailable
-    public void Job21_ScreenRecordingToggleAndIndicator()
+    [Fact] // the recording toggle is saved; no indicator where recording is unavailable
+    public void ScreenRecordingToggleAndIndicator()
     {
         string data = Game.StartOnMainMenu();
         bool before = GUtility.Me.PProgress.IsReplayKitOn;
@@ -271,8 +271,8 @@ public class JobTests2
         Assert.False(GUtility.Me.IOSReplyKitIndicator.activeSelf);
     }
 
-    [Fact] // 22: a pooled particle goes back after its time and is reused; punch and move helpers act
-    public void Job22_PooledParticlesAndTweenHelpers()
+    [Fact] // a pooled particle goes back after its time and is reused; punch and move helpers act
+    public void PooledParticlesAndTweenHelpers()
     {
         Game.StartOnMainMenu();
         GUtility g = GUtility.Me;
@@ -292,8 +292,8 @@ public class JobTests2
         Assert.Equal(2f, target.transform.position.y, 2);
     }
 
-    [Fact] // 23: the speed from SPEED_CHECK_URL hides the message when fast; no setting shows low speed
-    public void Job23_InternetSpeedCheck()
+    [Fact] // the speed from SPEED_CHECK_URL hides the message when fast; no setting shows low speed
+    public void InternetSpeedCheck()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();

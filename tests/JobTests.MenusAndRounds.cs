@@ -3,7 +3,7 @@ using IxlaVel.Gaming.Engine;
 using UnityEngine;
 using Xunit;
 
-public class JobTests1
+public partial class JobTests
 {
     internal static string PlayClassic(string parameters = null)
     {
@@ -25,7 +25,7 @@ public class JobTests1
         Host.Frames(240);
     }
 
-    [Fact] // Job 2
+    [Fact]
     public void ProgressSavedOnPauseComesBackOnNextLaunch()
     {
         string data = Game.StartOnMainMenu();
@@ -41,7 +41,7 @@ public class JobTests1
         Assert.False(GUtility.Me.PProgress.IsTutorial);
     }
 
-    [Fact] // Job 3
+    [Fact]
     public void ModeChooserMovesBetweenModesAndPlayStartsOrOpensUnlock()
     {
         Game.StartOnMainMenu();
@@ -70,7 +70,7 @@ public class JobTests1
         Assert.Equal("GamePlay_Classic", Application.loadedLevelName);
     }
 
-    [Fact] // Job 4
+    [Fact]
     public void PressShrinksButtonReleaseFiresAndGrowsBack()
     {
         Game.StartOnMainMenu();
@@ -100,7 +100,7 @@ public class JobTests1
         Assert.Equal("Settings", GameEngine.CurrentLayer);
     }
 
-    [Fact] // Job 5
+    [Fact]
     public void UseCoinsOnUnlockScreenPaysAndStartsExtreme()
     {
         Game.StartOnMainMenu();
@@ -125,7 +125,7 @@ public class JobTests1
         Assert.Equal("GamePlay_Challenge", Application.loadedLevelName);
     }
 
-    [Fact] // Job 6
+    [Fact]
     public void ClassicRoundAtUnlockScoreUnlocksExtremeForGood()
     {
         string data = PlayClassic();
@@ -140,7 +140,7 @@ public class JobTests1
         Assert.NotNull(Host.Find("unlockedExtreme"));
     }
 
-    [Fact] // Job 7
+    [Fact]
     public void GameOverKeepsBestScoreCountsUpAddsCoinsReplaysAndGoesHome()
     {
         PlayClassic();
@@ -173,7 +173,7 @@ public class JobTests1
         Assert.Equal("MainMenu", GameEngine.CurrentLayer);
     }
 
-    [Fact] // Job 8
+    [Fact]
     public void PowerUpsOfferShowsOnceAndNoThanksEndsTheRound()
     {
         PlayClassic();
@@ -198,7 +198,7 @@ public class JobTests1
         Assert.Equal("Game Over", GameEngine.CurrentLayer);
     }
 
-    [Fact] // Job 9
+    [Fact]
     public void PauseInGameplayShowsOverlayAndTapResumes()
     {
         PlayClassic();
@@ -216,7 +216,7 @@ public class JobTests1
         Assert.False(PauseBoard.IsGamePaused);
     }
 
-    [Fact] // Job 10
+    [Fact]
     public void PickedLanguageSwitchesTextsFlagAndIsKept()
     {
         string data = Game.StartOnMainMenu();
@@ -237,7 +237,7 @@ public class JobTests1
         Assert.Equal("Clásico", Game.Text("ModeTitle"));
     }
 
-    [Fact] // Job 11
+    [Fact]
     public void RateMeShowsAfterTwoNewBestScoresAndYesStopsIt()
     {
         PlayClassic();
@@ -256,7 +256,7 @@ public class JobTests1
         Assert.Equal("MainMenu", GameEngine.CurrentLayer);
     }
 
-    [Fact] // Job 12
+    [Fact]
     public void HelpReplaysTutorialAndClosingItReturnsToMainMenu()
     {
         Game.StartOnMainMenu();
