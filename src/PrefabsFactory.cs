@@ -44,7 +44,7 @@ public class PrefabsFactory : MonoBehaviour
 		}
 	}
 
-	private Prefab CreateNewPrefab(GameObject sample, int maxCount = 1)
+	private Prefab CreateNewPrefab(GameObject sample, int maxCount = defaultStartCount)
 	{
 		Prefab prefab = new Prefab();
 		prefab.sampleGO = sample;
@@ -57,7 +57,7 @@ public class PrefabsFactory : MonoBehaviour
 	/// The first call for a sample builds its pool with maxCount copies; later calls ignore
 	/// maxCount and reuse the existing pool.
 	/// </summary>
-	public static GameObject Instantiate(GameObject sample, int maxCount = 1)
+	public static GameObject Instantiate(GameObject sample, int maxCount = defaultStartCount)
 	{
 		Prefab prefab;
 		if (Instance.sampleToPrefabMap.ContainsKey(sample))
@@ -73,7 +73,7 @@ public class PrefabsFactory : MonoBehaviour
 
 	public static GameObject Instantiate(GameObject sample, Vector3 position, Quaternion rotation)
 	{
-		GameObject gameObject = Instantiate(sample, 1);
+		GameObject gameObject = Instantiate(sample, defaultStartCount);
 		gameObject.transform.position = position;
 		gameObject.transform.rotation = rotation;
 		return gameObject;
@@ -81,7 +81,7 @@ public class PrefabsFactory : MonoBehaviour
 
 	public static GameObject Instantiate(GameObject sample, Vector3 position)
 	{
-		GameObject gameObject = Instantiate(sample, 1);
+		GameObject gameObject = Instantiate(sample, defaultStartCount);
 		gameObject.transform.position = position;
 		return gameObject;
 	}
@@ -155,7 +155,7 @@ public class PrefabsFactory : MonoBehaviour
 		[HideInInspector]
 		public LinkedList<GameObject> usedGO;
 
-		public int startCount = 1;
+		public int startCount = defaultStartCount;
 
 		public GameObject GetInstance()
 		{
