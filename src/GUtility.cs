@@ -1987,8 +1987,7 @@ public class GUtility : Singleton<GUtility>
 
     public string ConvertURL(string oldURL)
     {
-        string newURL = oldURL;
-        return newURL;
+        return oldURL;
     }
 
     /// <summary>
